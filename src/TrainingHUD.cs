@@ -101,8 +101,8 @@ namespace AimTraining
             {
                 GUI.Box(session.HasStarted ? new Rect(140, 75, 1000, 570) : new Rect(350, 100, 580, 520), GUIContent.none);
                 GUI.Label(new Rect(370, session.HasStarted ? 90 : 115, 540, 50),
-                    TrainingLocalization.Text(language, !session.HasStarted ? UiText.Title :
-                        session.IsPaused ? UiText.Paused : UiText.RoundComplete), textStyle);
+                    TrainingLocalization.Text(language, !session.HasStarted ? UiText.ReadyTitle :
+                        session.IsPaused ? UiText.PausedTitle : UiText.ResultsTitle), textStyle);
                 if (session.HasStarted)
                 {
                     resultsPanel.Draw(stats, textStyle, language);

@@ -271,6 +271,7 @@ namespace UnityEngine
             foreach (GameObject root in objects.Where(item => item.transform.parent == null).ToArray())
                 Object.Destroy(root);
             EndFrame();
+            Drawn = new List<GuiRecord>();
         }
 
         static List<GuiRecord> DrawGui(Event frameEvent)

@@ -20,19 +20,19 @@ namespace UnityEngine
 
         public static void Box(Rect position, GUIContent content) => Record("box", position, "", null);
 
-        public static void Label(Rect position, string text, GUIStyle style) => Record("label", position, text, style);
+        public static void Label(Rect position, string text, GUIStyle style) => Record("label", position, text, FontOf(style));
 
         public static bool Button(Rect position, string text) => Button(position, text, skin.button);
 
         public static bool Button(Rect position, string text, GUIStyle style)
         {
-            Record("button", position, text, style);
+            Record("button", position, text, FontOf(style));
             return Clicked(position);
         }
 
         public static bool Toggle(Rect position, bool value, string text)
         {
-            Record(value ? "toggle*" : "toggle", position, text, skin.toggle);
+            Record(value ? "toggle*" : "toggle", position, text, FontOf(skin.toggle));
             return Clicked(position) ? !value : value;
         }
 
@@ -43,7 +43,7 @@ namespace UnityEngine
             for (int index = 0; index < texts.Length; index++)
             {
                 var cell = new Rect(position.x + index % xCount * width, position.y + index / xCount * height, width, height);
-                Record(index == selected ? "grid*" : "grid", cell, texts[index], skin.button);
+                Record(index == selected ? "grid*" : "grid", cell, texts[index], FontOf(skin.button));
                 if (Clicked(cell)) chosen = index;
             }
             return chosen;
@@ -61,7 +61,7 @@ namespace UnityEngine
                 text = current.keyCode == KeyCode.Backspace ? text.Substring(0, Math.Max(0, text.Length - 1)) : text + current.character;
                 current.Use();
             }
-            Record(id == focusedField ? "field*" : "field", position, text, skin.textField);
+            Record(id == focusedField ? "field*" : "field", position, text, FontOf(skin.textField));
             return text;
         }
 
@@ -93,8 +93,10 @@ namespace UnityEngine
             return true;
         }
 
-        static void Record(string kind, Rect position, string text, GUIStyle style) =>
-            Engine.drawing.Add(new GuiRecord(kind, ToScreen(position), text, (style?.font ?? skin.font)?.name, color));
+        static Font FontOf(GUIStyle style) => style.font ?? skin.font;
+
+        static void Record(string kind, Rect position, string text, Font font) =>
+            Engine.drawing.Add(new GuiRecord(kind, ToScreen(position), text, font?.name, color));
     }
 
     public sealed class GUISkin : Object
