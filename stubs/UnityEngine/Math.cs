@@ -33,7 +33,7 @@ namespace UnityEngine
         public static Vector3 zero => default;
         public static Vector3 one => new Vector3(1f, 1f, 1f);
         public static Vector3 up => new Vector3(0f, 1f, 0f);
-        public float magnitude => Mathf.Sqrt(Dot(this, this));
+        internal float magnitude => Mathf.Sqrt(Dot(this, this));
         public Vector3 normalized => magnitude > 1e-5f ? this * (1f / magnitude) : zero;
 
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
@@ -213,18 +213,10 @@ namespace UnityEngine
 
     public sealed class RectOffset
     {
+        /// <summary>Nothing is laid out, so the offsets are not kept.</summary>
         public RectOffset(int left, int right, int top, int bottom)
         {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
         }
-
-        public int left { get; }
-        public int right { get; }
-        public int top { get; }
-        public int bottom { get; }
     }
 
     public static class Random
