@@ -72,8 +72,10 @@ namespace AimTraining.Tests
             using var scene = new Scene();
             scene.StartRound();
             TrainingTarget ball = scene.Balls.Single();
+            float spawned = ball.SpawnTime;
             scene.Shoot(ball.transform.position);
             Assert.Equal(1, scene.Session.Stats.Hits);
+            Assert.Equal(Time.time - spawned, scene.Session.Stats.AverageReactionTime, 4);
             Assert.Equal(1, scene.Session.Stats.GetRegionHits(TargetHitRegion.Center));
             Assert.Equal(new[] { "Suppressed USP" }, Engine.Sounds);
             Assert.True(ball == null);
@@ -159,9 +161,10 @@ namespace AimTraining.Tests
                         settings.Style, settings.WallColorIndex));
                 Assert.Contains("Training duration: 90.00 seconds.", scene.Texts[2]);
                 scene.Click("SETTINGS");
-                scene.Click("Restore defaults");
-                Assert.Equal((60d, 1f, 1, false), (settings.TrainingDuration, settings.MouseSensitivity,
-                    settings.TargetCount, settings.TargetGlow));
+                scene.Click("한국어");
+                scene.Click("기본값 복원");
+                Assert.Equal((60d, 1f, 1, false, GameLanguage.Korean), (settings.TrainingDuration, settings.MouseSensitivity,
+                    settings.TargetCount, settings.TargetGlow, settings.Language));
             }
         }
 
