@@ -38,30 +38,35 @@ public static class Host
     {
         string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         float Number(int index) => float.Parse(words[index], CultureInfo.InvariantCulture);
-        switch (words.FirstOrDefault())
+        try
         {
-            case "wait":
-                for (int frame = Math.Max(1, (int)Math.Round(Number(1) / Engine.FrameTime)); frame > 0; frame--) Engine.RunFrame();
-                return true;
-            case "click":
-                Engine.RunFrame(click: new Vector2(Number(1), Number(2)));
-                return true;
-            case "move":
-                Engine.RunFrame(new Vector2(Number(1), Number(2)));
-                return true;
-            case "key":
-                Engine.RunFrame(key: words[1] == "escape" ? KeyCode.Escape : words[1] == "return" ? KeyCode.Return : KeyCode.Backspace);
-                return true;
-            case "type":
-                foreach (char character in line.TrimStart().Substring(4).TrimStart()) Engine.RunFrame(character: character);
-                return true;
-            case "quit":
-                Engine.Quit();
-                return false;
-            default:
-                Console.WriteLine("commands: wait S | click X Y | move DX DY | key escape|return|backspace | type TEXT | quit");
-                return true;
+            switch (words.FirstOrDefault())
+            {
+                case "wait":
+                    for (int frame = Math.Max(1, (int)Math.Round(Number(1) / Engine.FrameTime)); frame > 0; frame--) Engine.RunFrame();
+                    return true;
+                case "click":
+                    Engine.RunFrame(click: new Vector2(Number(1), Number(2)));
+                    return true;
+                case "move":
+                    Engine.RunFrame(new Vector2(Number(1), Number(2)));
+                    return true;
+                case "key" when words.Length == 2 && Enum.TryParse(words[1], true, out KeyCode key) && key != KeyCode.None:
+                    Engine.RunFrame(key: key);
+                    return true;
+                case "type":
+                    foreach (char character in line.TrimStart().Substring(4).TrimStart()) Engine.RunFrame(character: character);
+                    return true;
+                case "quit":
+                    Engine.Quit();
+                    return false;
+            }
         }
+        catch (Exception error) when (error is FormatException || error is IndexOutOfRangeException)
+        {
+        }
+        Console.WriteLine("commands: wait S | click X Y | move DX DY | key escape|return|backspace | type TEXT | quit");
+        return true;
     }
 
     /// <summary>The yaw and pitch, in degrees, of a direction, as the aim script turns the camera.</summary>

@@ -12,7 +12,6 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
-        public static float deltaTime => Engine.FrameTime;
     }
 
     public static class Screen
