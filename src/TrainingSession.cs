@@ -5,6 +5,7 @@ namespace AimTraining
     /// <summary>
     /// Runs one round at a time: the timer's countdown and phases on the engine's clock, the stats,
     /// and the spawner's balls. The cursor is locked while playing and freed while the menu shows.
+    /// The engine's clock stands still while paused, so reaction times leave the pause out.
     /// </summary>
     public sealed class TrainingSession : MonoBehaviour
     {
@@ -48,12 +49,14 @@ namespace AimTraining
             // Ticking first lets a round whose time is up end as usual, clearing its balls.
             Tick();
             timer.Pause(Time.time);
+            Time.timeScale = IsPaused ? 0f : 1f;
             ApplyCursor();
         }
 
         public void Resume()
         {
             timer.Resume(Time.time);
+            Time.timeScale = 1f;
             ApplyCursor();
         }
 
@@ -74,6 +77,8 @@ namespace AimTraining
         }
 
         void Update() => Tick();
+
+        void OnDestroy() => Time.timeScale = 1f;
 
         void Tick()
         {

@@ -107,6 +107,10 @@ namespace AimTraining.Tests
             scene.Click("Resume");
             Assert.False(scene.Session.IsPaused);
             Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
+            // The reaction time leaves the pauses out: only the time the round has run counts.
+            scene.Shoot(scene.Balls.Single().transform.position);
+            Assert.Equal(60 - scene.Session.Remaining, scene.Session.Stats.AverageReactionTime, 0.001);
+            Engine.Sounds.Clear();
         }
 
         [Fact]

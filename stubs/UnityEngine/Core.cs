@@ -234,7 +234,7 @@ namespace UnityEngine
         public static void RunFrame(Vector2 mouseDelta = default, Vector2? click = null, KeyCode key = KeyCode.None,
             char character = '\0')
         {
-            Time.time += FrameTime;
+            Time.time += FrameTime * Time.timeScale;
             Time.unscaledTime += FrameTime;
             InputSystem.Mouse.current.delta.value = mouseDelta;
             InputSystem.Mouse.current.leftButton.wasPressedThisFrame = click.HasValue;

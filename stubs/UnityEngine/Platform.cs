@@ -12,6 +12,8 @@ namespace UnityEngine
     {
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
+        /// <summary>How fast Time.time runs; 0 stops it, as the game does while paused.</summary>
+        public static float timeScale { get; set; } = 1f;
     }
 
     public static class Screen
