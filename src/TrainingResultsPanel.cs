@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace AimTraining
@@ -46,7 +47,7 @@ namespace AimTraining
                 GUI.Label(new Rect(890f, y, 70f, 30f), stats.GetRegionHits(region).ToString(), tableStyle);
                 // This is the share of hits only, because misses are excluded as RegionNote
                 // states.
-                GUI.Label(new Rect(975f, y, 120f, 30f), string.Format("{0:F1}%", stats.GetRegionHitPercentage(region)), tableStyle);
+                GUI.Label(new Rect(975f, y, 120f, 30f), string.Format(CultureInfo.InvariantCulture, "{0:F1}%", stats.GetRegionHitPercentage(region)), tableStyle);
             }
             GUI.Label(new Rect(735f, 355f, 360f, 40f), TrainingLocalization.Text(language, UiText.RegionNote), noteStyle);
         }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -119,11 +120,18 @@ namespace AimTraining.Tests
             using var scene = new Scene();
             scene.StartRound();
             scene.Shoot(scene.Balls.Single().transform.position + new Vector3(0f, 0.2f, 0f));
+            // The results read the same on a machine whose culture writes a decimal comma.
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            var comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+            comma.NumberFormat.NumberDecimalSeparator = ",";
+            CultureInfo.CurrentCulture = comma;
             scene.Wait(60f);
+            CultureInfo.CurrentCulture = culture;
             Assert.Contains("TRAINING RESULTS", scene.Texts);
             Assert.Contains("Shots: 1\nHits: 1\nMisses: 0\nAccuracy: 100.0%", scene.Texts[2]);
             Assert.Contains("Upper\n100.0%", scene.Texts);
             Assert.Contains("Center\n0.0%", scene.Texts);
+            Assert.Contains("100.0%", scene.Texts);
             Assert.Contains("Hit location", scene.Texts);
             Assert.Empty(scene.Balls);
             Assert.Equal(CursorLockMode.None, Cursor.lockState);
