@@ -89,6 +89,7 @@ namespace AimTraining
             if (sensitivity != settings.MouseSensitivity)
             {
                 settings.MouseSensitivity = sensitivity;
+                settings.Save();
                 sensitivityText = Number(settings.MouseSensitivity);
             }
             GUI.Label(new Rect(160, 235, 960, 30), Text(UiText.SlowerFaster), hintStyle);

@@ -178,6 +178,15 @@ namespace AimTraining.Tests
                 Assert.Equal((60d, 1f, 1, false, GameLanguage.Korean), (settings.TrainingDuration, settings.MouseSensitivity,
                     settings.TargetCount, settings.TargetGlow, settings.Language));
             }
+            // The sensitivity slider saves at once, as its tab says, so it is kept without Back.
+            using (var scene = new Scene(prefs))
+            {
+                scene.Click("설정");
+                scene.Click("조작");
+                Engine.RunFrame(click: scene.First("slider").Rect.center);
+            }
+            using (var scene = new Scene(prefs))
+                Assert.Equal(5.005f, scene.Settings.MouseSensitivity, 3);
         }
 
         [Fact]
