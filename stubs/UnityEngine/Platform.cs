@@ -40,7 +40,7 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         static string filePath = Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "AimTraining", "PlayerPrefs.txt");
+            Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "AimTraining", "PlayerPrefs.txt");
         static Dictionary<string, string> values;
 
         /// <summary>The stand-in's own setting: where the preferences are kept.</summary>
