@@ -122,13 +122,12 @@ namespace AimTraining
             // Kept in a field so wall colour changes can update this material later without a
             // rebuild.
             wallMaterial = MakeMaterial(settings.WallColor);
-            Material wall = wallMaterial;
             if (indoorSurface != null)
             {
                 // The property names follow the URP Lit shader; under another shader these calls
                 // do nothing.
-                wall.SetTexture("_BaseMap", indoorSurface);
-                wall.SetTextureScale("_BaseMap", new Vector2(6f, 2f));
+                wallMaterial.SetTexture("_BaseMap", indoorSurface);
+                wallMaterial.SetTextureScale("_BaseMap", new Vector2(6f, 2f));
                 floorMaterial.SetTexture("_BaseMap", indoorSurface);
                 floorMaterial.SetTextureScale("_BaseMap", new Vector2(12f, 15f));
                 floorMaterial.SetFloat("_Smoothness", 0.2f);
@@ -137,11 +136,11 @@ namespace AimTraining
             Material ceilingGlow = MakeMaterial(new Color(0.82f, 0.91f, 1f), true);
             Material wallLight = MakeMaterial(new Color(0.25f, 0.85f, 1f), true);
             Shape("Floor", PrimitiveType.Cube, new Vector3(0, -0.15f, 6), new Vector3(24, .3f, 30), floorMaterial, true);
-            Shape("Back wall", PrimitiveType.Cube, new Vector3(0, 4, 13), new Vector3(24, 8, .3f), wall, true);
-            Shape("Left wall", PrimitiveType.Cube, new Vector3(-12, 4, 1), new Vector3(.3f, 8, 24), wall, true);
-            Shape("Right wall", PrimitiveType.Cube, new Vector3(12, 4, 1), new Vector3(.3f, 8, 24), wall, true);
+            Shape("Back wall", PrimitiveType.Cube, new Vector3(0, 4, 13), new Vector3(24, 8, .3f), wallMaterial, true);
+            Shape("Left wall", PrimitiveType.Cube, new Vector3(-12, 4, 1), new Vector3(.3f, 8, 24), wallMaterial, true);
+            Shape("Right wall", PrimitiveType.Cube, new Vector3(12, 4, 1), new Vector3(.3f, 8, 24), wallMaterial, true);
             Shape("Ceiling", PrimitiveType.Cube, new Vector3(0, 8, 1), new Vector3(24, .3f, 24), trim, true);
-            Shape("Rear wall", PrimitiveType.Cube, new Vector3(0, 4, -11), new Vector3(24, 8, .30f), wall, true);
+            Shape("Rear wall", PrimitiveType.Cube, new Vector3(0, 4, -11), new Vector3(24, 8, .30f), wallMaterial, true);
             // Eleven seams, two units apart from x = -10 to 10, sit just in front of the back wall
             // at z = 13.
             for (int panel = -5; panel <= 5; panel++)
@@ -198,7 +197,7 @@ namespace AimTraining
                 float x = (d - 5) * 15f;
                 Shape("Dune", PrimitiveType.Sphere, new Vector3(x, -1.5f, 48 + d % 3 * 10),
                     new Vector3(34, 9 + d % 4 * 2, 26), duneMaterial);
-                Shape("Sandstone mesa", PrimitiveType.Cube, new Vector3(x * 1.7f, 5 + 0, 90 + d % 2 * 15),
+                Shape("Sandstone mesa", PrimitiveType.Cube, new Vector3(x * 1.7f, 5, 90 + d % 2 * 15),
                     new Vector3(16f, 10 + d % 3 * 4, 12f), mesaMaterial);
             }
             for (int c = 0; c < 8; c++)
