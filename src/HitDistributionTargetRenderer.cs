@@ -67,7 +67,7 @@ namespace AimTraining
                 float xyDiagonal = Mathf.Abs(Mathf.Abs(nx) - Mathf.Abs(ny)) / Mathf.Sqrt(2);
                 // White lines mark the outer rim, the inner circle at radius 0.35, and the
                 // diagonals outside it; the widths are fractions of the 256-pixel radius.
-                if (distance >= .98828125f || Mathf.Abs(distance - .35f) <= .005859375f || (distance > .35f && xyDiagonal <= .005859375f)) c = Color.white;
+                if (distance >= .98828125f || Mathf.Abs(distance - TargetHitRegions.CenterRadius) <= .005859375f || (distance > TargetHitRegions.CenterRadius && xyDiagonal <= .005859375f)) c = Color.white;
                 // Alpha fades over the last pixel of the radius to smooth the edge; pixels outside
                 // the disc stay transparent.
                 c.a = Mathf.Clamp01((1 - distance) * (size / 2)); pixels[y * size + x] = c;

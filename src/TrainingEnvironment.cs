@@ -272,7 +272,7 @@ namespace AimTraining
             Material panorama = indoor ? null : desert ? desertSkybox : rainforestSkybox;
             // Indoor is fixed at midday; outdoor themes use the hour stored in settings for that
             // theme.
-            appliedHour = indoor ? 12f : settings.GetOutdoorHour(background);
+            appliedHour = indoor ? OutdoorTimeOfDay.DefaultHour : settings.GetOutdoorHour(background);
             OutdoorTimeProfile timeOfDay = OutdoorTimeOfDay.Evaluate(appliedHour, background);
             if (panorama != null)
             {

@@ -154,7 +154,7 @@ namespace AimTraining
         public static string Text(GameLanguage language, UiText key)
         {
             int index = (int)language;
-            if (index < 0 || index > 3) index = 3;
+            if (index < 0 || index > (int)GameLanguage.English) index = (int)GameLanguage.English;
             string[] row;
             return Rows.TryGetValue(key, out row) ? row[index] : key.ToString();
         }

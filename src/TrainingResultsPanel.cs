@@ -35,7 +35,7 @@ namespace AimTraining
 
             // Row index casts directly to TargetHitRegion and indexes Regions, so both orders must
             // match. The rows sit 33 px apart, at y 190 through 322.
-            for (int rowIndex = 0; rowIndex < 5; rowIndex++)
+            for (int rowIndex = 0; rowIndex < TargetHitRegions.Count; rowIndex++)
             {
                 TargetHitRegion region = (TargetHitRegion)rowIndex;
                 float y = 190f + rowIndex * 33f;

@@ -69,7 +69,7 @@ namespace AimTraining
             get => crosshairSize;
             set => Change(ref crosshairSize, Validate(value, MinCrosshairSize, MaxCrosshairSize, DefaultCrosshairSize));
         }
-        public CrosshairStyle Style { get => style; set => Change(ref style, (CrosshairStyle)Math.Clamp((int)value, 0, 3)); }
+        public CrosshairStyle Style { get => style; set => Change(ref style, (CrosshairStyle)Math.Clamp((int)value, 0, (int)CrosshairStyle.Circle)); }
         public int WallColorIndex { get => wallColorIndex; set => Change(ref wallColorIndex, Index(value, WallPalette)); }
         public Color WallColor => WallPalette[wallColorIndex];
         public double TrainingDuration
@@ -83,7 +83,7 @@ namespace AimTraining
             get => language;
             set
             {
-                if (Change(ref language, (GameLanguage)Math.Clamp((int)value, 0, 3))) Save();
+                if (Change(ref language, (GameLanguage)Math.Clamp((int)value, 0, (int)GameLanguage.English))) Save();
             }
         }
 
@@ -115,9 +115,9 @@ namespace AimTraining
             crosshairColorIndex = Index(readInt(Prefix + nameof(CrosshairColor), DefaultCrosshairColor), Palette);
             crosshairSize = Validate(readFloat(Prefix + nameof(CrosshairSize), DefaultCrosshairSize),
                 MinCrosshairSize, MaxCrosshairSize, DefaultCrosshairSize);
-            style = (CrosshairStyle)Math.Clamp(readInt(Prefix + nameof(Style), 0), 0, 3);
+            style = (CrosshairStyle)Math.Clamp(readInt(Prefix + nameof(Style), 0), 0, (int)CrosshairStyle.Circle);
             wallColorIndex = Index(readInt(Prefix + nameof(WallColor), 0), WallPalette);
-            language = (GameLanguage)Math.Clamp(readInt(Prefix + nameof(Language), (int)GameLanguage.English), 0, 3);
+            language = (GameLanguage)Math.Clamp(readInt(Prefix + nameof(Language), (int)GameLanguage.English), 0, (int)GameLanguage.English);
             trainingDuration = TrainingTimer.ValidateDuration(
                 readFloat(Prefix + nameof(TrainingDuration), (float)TrainingTimer.DefaultDuration));
             for (int background = 0; background < outdoorHours.Length; background++)
