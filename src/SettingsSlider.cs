@@ -54,12 +54,12 @@ namespace AimTraining
         {
             // A 9×9 texture with a 2px white frame. It matches the 2px style borders, so
             // nine-slicing stretches only the fill.
-            const int d = 9;
-            var texture = new Texture2D(d, d, TextureFormat.ARGB32, false) { name = name, filterMode = FilterMode.Point, wrapMode = TextureWrapMode.Clamp };
-            var pixels = new Color[d * d];
-            for (int y = 0; y < d; y++)
-                for (int x = 0; x < d; x++)
-                    pixels[y * d + x] = x < 2 || x >= d - 2 || y < 2 || y >= d - 2 ? Color.white : fill;
+            const int size = 9;
+            var texture = new Texture2D(size, size, TextureFormat.ARGB32, false) { name = name, filterMode = FilterMode.Point, wrapMode = TextureWrapMode.Clamp };
+            var pixels = new Color[size * size];
+            for (int y = 0; y < size; y++)
+                for (int x = 0; x < size; x++)
+                    pixels[y * size + x] = x < 2 || x >= size - 2 || y < 2 || y >= size - 2 ? Color.white : fill;
 
             texture.SetPixels(pixels);
             // Passing true as the second argument makes the texture unreadable afterwards and

@@ -190,16 +190,16 @@ namespace AimTraining
                 // Four lamps are spaced 5 units apart at local z -6, -1, 4 and 9.
                 for (int lamp = 0; lamp < 4; lamp++)
                 {
-                    Light pointLight = AddLamp(rig.transform, "Ceiling lamp " + (lamp + 1),
+                    Light ceilingLamp = AddLamp(rig.transform, "Ceiling lamp " + (lamp + 1),
                         new Vector3(0f, 7.55f, -6f + lamp * 5f), LightType.Spot,
                         new Color(0.82f, 0.91f, 1f), indoorLampIntensity, 19f);
-                    pointLight.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
-                    pointLight.spotAngle = 140f;
-                    pointLight.innerSpotAngle = 95f;
+                    ceilingLamp.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+                    ceilingLamp.spotAngle = 140f;
+                    ceilingLamp.innerSpotAngle = 95f;
                     // Only the fourth lamp casts shadows.
-                    pointLight.shadows = lamp == 3 ? LightShadows.Soft : LightShadows.None;
-                    pointLight.shadowStrength = 0.5f;
-                    indoorLamps.Add(pointLight);
+                    ceilingLamp.shadows = lamp == 3 ? LightShadows.Soft : LightShadows.None;
+                    ceilingLamp.shadowStrength = 0.5f;
+                    indoorLamps.Add(ceilingLamp);
                 }
                 AddLamp(rig.transform, "Lower wall accent", new Vector3(0f, 0.5f, 12.45f),
                     LightType.Point, new Color(0.25f, 0.85f, 1f), 2f, 6f);
