@@ -4,8 +4,8 @@ using UnityEngine.InputSystem;
 namespace AimTraining
 {
     /// <summary>
-    /// Runs after default-order scripts, presumably including the aim script, so the ray uses this
-    /// frame's camera rotation.
+    /// Runs after default-order scripts, the aim script among them, so the ray uses this frame's
+    /// camera rotation.
     /// </summary>
     [DefaultExecutionOrder(20)]
     public sealed class RaycastShooter : MonoBehaviour
