@@ -6,7 +6,7 @@ namespace AimTraining
     public static class TrainingLocalization
     {
         /// <summary>Native language names are intentionally identical in every interface language.</summary>
-        public static readonly string[] LanguageNames = { "\u4e2d\u6587", "日本語", "한국어", "English" };
+        public static readonly string[] LanguageNames = { "中文", "日本語", "한국어", "English" };
         /// <summary>Ordered settings tabs.</summary>
         public static readonly UiText[] Tabs =
         {
