@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -105,8 +104,8 @@ namespace AimTraining
             for (int index = 0; index < occupied.Length; index++)
                 if (!occupied[index])
                     candidates.Add(index);
-            int slot = candidates[UnityEngine.Random.Range(0, candidates.Count)];
-            var position = layout.GetPosition(slot, UnityEngine.Random.value, UnityEngine.Random.value);
+            int slot = candidates[Random.Range(0, candidates.Count)];
+            var position = layout.GetPosition(slot, Random.value, Random.value);
             var ball = GameObject.CreatePrimitive(PrimitiveType.Sphere);
             ball.name = "Training Ball";
             ball.transform.SetParent(transform);
